@@ -27,10 +27,10 @@ namespace WebApplication1
            // BindDataSource runs first, so on the first request this stores the two seeded
            // products; on later requests it stores back the same list read from session.
            Session["DialogDataSource"] = product;
-           // This replaces the material list with an empty one on every load, including the
-           // postback that raises a row event, so edits made on earlier requests do not carry
-           // over.
-           Session["MaterialDataSource"] = material;
+           // The empty material list is stored on the first request only, so the postbacks that
+           // raise row events work on the list that earlier postbacks changed.
+           if (!IsPostBack)
+               Session["MaterialDataSource"] = material;
        }
         private void BindDataSource()
         {
