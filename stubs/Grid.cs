@@ -67,6 +67,7 @@ namespace Syncfusion.JavaScript.Web
             writer.Write("</tr></table>");
             if (ServerEditRow == null)
                 return;
+            // Called for its side effect: it makes the page render the __doPostBack script.
             Page.ClientScript.GetPostBackEventReference(this, "");
             foreach (Column column in columns)
                 writer.Write("<input id=\"{0}_{1}\" placeholder=\"{1}\" />", ClientID, column.Field);
