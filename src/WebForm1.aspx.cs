@@ -82,16 +82,16 @@ namespace WebApplication1
                     if (keyval.Key == "Productcode")
                     {
                         // The lookup finds the existing row by product code, and the later keys
-                        // then update that same object in place. If no row matches, FirstOrDefault
-                        // gives null and the following assignment throws. The cast requires the
-                        // value to be boxed as an int.
-                        mat = localData.Where(item => item.Productcode == (int)keyval.Value).FirstOrDefault();
+                        // then update that same object in place. If no row matches, the keys update
+                        // the unlisted new object and the list is left unchanged. The cast requires
+                        // the value to be boxed as an int.
+                        mat = localData.Where(item => item.Productcode == (int)keyval.Value).FirstOrDefault() ?? mat;
                         mat.Productcode = Convert.ToInt32(keyval.Value);
                     }
                     else if (keyval.Key == "Materialname")
                         mat.Materialname = Convert.ToString(keyval.Value);
                     else if (keyval.Key == "Materialcode")
-                        mat.Materialcode = Convert.ToInt16(keyval.Value);
+                        mat.Materialcode = Convert.ToInt32(keyval.Value);
                 }
             }
             else if (eventType == "endAdd")

@@ -114,6 +114,10 @@ namespace WebApplication1.Tests
             browser.Post("endAdd", "{\"Materialcode\":1,\"Materialname\":\"Steel\"}");
             browser.Post("endEdit", "{\"Productcode\":0,\"Materialcode\":5,\"Materialname\":\"Brass\"}");
             Assert.Equal("0||5|Brass", browser.Rows("MaterialGrid"));
+            browser.Post("endEdit", "{\"Productcode\":0,\"Materialcode\":40000}");
+            Assert.Equal("0||40000|Brass", browser.Rows("MaterialGrid"));
+            browser.Post("endEdit", "{\"Productcode\":3,\"Materialname\":\"Tin\"}");
+            Assert.Equal("0||40000|Brass", browser.Rows("MaterialGrid"));
         }
 
         [Fact]
