@@ -34,7 +34,7 @@ namespace WebApplication1
        }
         private void BindDataSource()
         {
-            if ((List<Products>)Session["DialogDataSource"] == null)
+            if (Session["DialogDataSource"] == null)
             {
                 product.Add(new Products(10001,"ALFKI"));
                 product.Add(new Products(10002,"ANATR"));
